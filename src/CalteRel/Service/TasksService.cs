@@ -1,0 +1,212 @@
+using TestSimpleTaskScheduler.Utility;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System;
+using CalteRel.Model.Task;
+using System.Globalization;
+using System.Security.AccessControl;
+using System.IO;
+using System.Threading;
+using CalteRel.Model;
+
+namespace CalteRel.Service
+{
+    /// <summary>
+    /// This is the base for each period type. Subclasses supply the delay to the first run and the
+    /// repeat span.
+    /// </summary>
+    public abstract class TasksService
+    {
+        Dictionary<string, Tuple<Tasks, Timer>> _taskAndRelatedTimer;
+        DateTime _currentDateTime;
+        DateTime _taskDateTime;
+        protected string TaskSchedulingType { get; set; }
+        protected string TaskPeriodType { get; set; }
+        public TasksService()
+        {
+        }
+
+        /// <summary>
+        /// Invalid tasks are removed from the list that is passed in, and the same list is
+        /// returned.
+        /// </summary>
+        public List<Tasks> TasksConfigDataValidation(List<Tasks> tasks)
+        {
+            Log.WriteLog(DateTime.Now.ToString() + " ---> Preparing for validation " + TaskSchedulingType.ToLower() + " task(s) config data");
+            // This flag stays true only when every check on the current task passes, and it is
+            // reset after each task.
+            bool _err = true;
+            for (int i = 0; i <= tasks.Count - 1; i++)
+            {
+                if (string.IsNullOrWhiteSpace(tasks[i].TaskName))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType +" task " + tasks[i].TaskName + " name is null or white space");
+                    _err = false;
+                }
+                if (string.IsNullOrWhiteSpace(tasks[i].TaskFileAddress))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " file address is null or white space");
+                    _err = false;
+                }
+                else
+                {
+                    if (!File.Exists(tasks[i].TaskFileAddress))
+                    {
+                        Log.WriteLog(DateTime.Now.ToString() + " ---> "+ TaskSchedulingType + " task " + tasks[i].TaskName + " file address is not valid");
+                        _err = false;
+                    }
+                }
+                if (string.IsNullOrWhiteSpace(tasks[i].TaskStartDate))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start date is null or white space");
+                    _err = false;
+                }
+                else
+                {
+                    // Only yyyy/MM/dd in the invariant culture is accepted, which is the same
+                    // format that scheduling parses later.
+                    if (!DateTime.TryParseExact(tasks[i].TaskStartDate, "yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _))
+                    {
+                        Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start date is not in valid format (valid example 2024/11/13).");
+                        _err = false;
+                    }
+                }
+                if (string.IsNullOrWhiteSpace(tasks[i].TaskStartTime))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start time is null or white space");
+                    _err = false;
+                }
+                else
+                {
+                    if (!DateTime.TryParseExact(tasks[i].TaskStartTime, "HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _))
+                    {
+                        Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start time is not in valid format (valid example 21:38).");
+                        _err = false;
+                    }
+                }
+                // A bool or int ToString never gives whitespace, so only the value checks that
+                // follow can reject a task.
+                if (string.IsNullOrWhiteSpace(tasks[i].TaskStatus.ToString()))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " status is null or white space");
+                    _err = false;
+                }
+                else
+                {
+                    // A task with a false status is treated as disabled and is dropped the same
+                    // way as an invalid one.
+                    if (!tasks[i].TaskStatus)
+                    {
+                        Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " is not true");
+                        _err = false;
+                    }
+                }
+                if (string.IsNullOrWhiteSpace(tasks[i].Period.ToString()))
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " period is null or white space");
+                    _err = false;
+                }
+                else
+                {
+                    // A period below 1 would give a zero or negative interval, or a division by
+                    // zero in the subclasses.
+                    if (tasks[i].Period < 1)
+                    {
+                         Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " period is zero or less than zero");
+                        _err = false;
+                    }
+                }
+
+                if(!_err)
+                {
+                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " removed from task list because of some error(s) in the config file");
+
+                    // Index i is decremented after removal so that the element shifted into slot i
+                    // is still checked.
+                    tasks.RemoveAt(i);
+                    i--;
+                }
+                else
+                {
+                  Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " has valid config data");
+                }
+                _err = true;
+            }
+            if(tasks.Count==0)
+            {
+                Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task(s) not found");
+            }
+            return tasks;
+        }
+
+        public void TasksSchdulingCalculation(List<Tasks> tasks)
+        {
+           
+            // The map is only created when tasks exist. It is also keyed by name, so two tasks
+            // with the same name make Add throw.
+            if(tasks.Count!=0)
+            {
+                 _taskAndRelatedTimer = new Dictionary<string, Tuple<Tasks, Timer>>();
+            }
+           
+            foreach (Tasks task in tasks)
+            {
+                _currentDateTime = DateTime.Now;
+                // Milliseconds and seconds are cleared so now lines up with the minute-precision
+                // start time.
+                _currentDateTime = _currentDateTime.AddMilliseconds(-_currentDateTime.Millisecond);
+                _currentDateTime = _currentDateTime.AddSeconds(-_currentDateTime.Second);
+                _taskDateTime = DateTime.ParseExact(task.TaskStartDate + " " + task.TaskStartTime, "yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+
+                // The interval stays zero when now equals the start exactly, so the task runs at
+                // once.
+                TimeSpan _interval = TimeSpan.Zero;
+                if (_currentDateTime < _taskDateTime)
+                {
+                    _interval = _taskDateTime.Subtract(_currentDateTime);
+                }
+                else if (_currentDateTime > _taskDateTime)
+                {
+                    _interval = TaskDueTimeCalculator(task, _currentDateTime,_taskDateTime);
+                }
+                Log.WriteLog(DateTime.Now.ToString() + " ---> " + task.TaskName + " will run on " + (_currentDateTime.Add(_interval)).ToString());
+                Log.WriteLog(DateTime.Now.ToString() + " ---> " + task.TaskName + " will be repeated each " + task.Period + " " + TaskPeriodType + "(s)");
+                // The Timer is held in the map so it is not garbage-collected. Its first fire is
+                // after the interval, and it then repeats every period.
+                _taskAndRelatedTimer.Add(task.TaskName, new Tuple<Tasks, Timer>(task, new Timer(TasksTimerCallBack, task, _interval, PeriodCalculator(task))));
+            }
+         }
+
+
+        /// <summary>
+        /// This runs on a thread-pool thread. It starts the program and does not wait for it, so
+        /// End is logged as soon as the process has launched.
+        /// </summary>
+        private void TasksTimerCallBack(object state)
+        {
+
+            Tasks _task = (Tasks)state;
+            Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " Run");
+            ProcessStartInfo _process = new ProcessStartInfo();
+            _process.FileName = _task.TaskFileAddress;
+            _process.CreateNoWindow = false;
+            // With UseShellExecute false, FileName must be an executable that can be started
+            // directly, not a document.
+            _process.UseShellExecute = false;
+            Process processForTimer = new Process
+            {
+                StartInfo = _process
+            };
+            // An exception here is not caught inside the timer callback.
+            processForTimer.Start();
+            processForTimer.Dispose();
+            Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " End");
+
+        }
+
+        protected abstract TimeSpan TaskDueTimeCalculator(Tasks task, DateTime currentDateTime,DateTime taskDateTime);
+
+        protected abstract TimeSpan PeriodCalculator(Tasks task);
+
+    }
+}
