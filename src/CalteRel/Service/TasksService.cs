@@ -152,9 +152,9 @@ namespace CalteRel.Service
             foreach (Tasks task in tasks)
             {
                 _currentDateTime = DateTime.Now;
-                // Milliseconds and seconds are cleared so now lines up with the minute-precision
-                // start time.
-                _currentDateTime = _currentDateTime.AddMilliseconds(-_currentDateTime.Millisecond);
+                // The whole fraction of the second and the seconds are cleared so now lines up
+                // with the minute-precision start time.
+                _currentDateTime = _currentDateTime.AddTicks(-(_currentDateTime.Ticks % TimeSpan.TicksPerSecond));
                 _currentDateTime = _currentDateTime.AddSeconds(-_currentDateTime.Second);
                 _taskDateTime = DateTime.ParseExact(task.TaskStartDate + " " + task.TaskStartTime, "yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 
