@@ -49,7 +49,7 @@ namespace CalteRel.Tests
             Directory.CreateDirectory(folder);
             string script = Path.Combine(folder, "job.sh");
             string output = Path.Combine(folder, "out.txt");
-            File.WriteAllText(script, "#!/bin/sh\necho ran > " + output + "\n");
+            File.WriteAllText(script, "#!/bin/sh\necho ran > " + output + ".part && mv " + output + ".part " + output + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
             // A start yesterday with a period of one minute is due on every whole minute.
             string config = "<TaskScheduleConfig><MinutelySchedules><MinutelyTask><TaskName>now</TaskName>"
@@ -64,13 +64,14 @@ namespace CalteRel.Tests
 
             string runOn = Beside.ReadLog().Split('\n').Single(l => l.Contains("now will run on ")).Split(new[] { "will run on " }, StringSplitOptions.None)[1];
             Assert.True(DateTime.Parse(runOn) <= started, "first run at " + runOn);
-            for (int i = 0; i < 100 && !File.Exists(output); i++)
+            string end = ">>>now - " + script + " End";
+            for (int i = 0; i < 100 && !(File.Exists(output) && Beside.ReadLog().Contains(end)); i++)
             {
                 Thread.Sleep(100);
             }
             Assert.Equal("ran\n", File.ReadAllText(output));
             Assert.Contains(">>>now - " + script + " Run", Beside.ReadLog());
-            Assert.Contains(">>>now - " + script + " End", Beside.ReadLog());
+            Assert.Contains(end, Beside.ReadLog());
             Assert.Equal(config, File.ReadAllText(Beside.ConfigFile));
         }
 
