@@ -19,8 +19,8 @@ namespace CalteRel
         /// </summary>
         protected override void OnStart(string[] args)
         {
-            // Any failure, such as a missing section, a null config or bad XML, is only logged, so
-            // the service still reports as started with no timers.
+            // Any failure, such as a missing section, a null config or bad XML, is logged and
+            // thrown again, so the service does not report as started.
             try
             {
                 Log.WriteLog(DateTime.Now.ToString() + " ---> Calterel service started");
@@ -34,8 +34,8 @@ namespace CalteRel
                 WeeklyTaskService weeklyTaskService = new WeeklyTaskService("Weekly", "week");
                 MonthlyTaskService monthlyTaskService = new MonthlyTaskService("Monthly", "month");
 
-                // A schedule group that is absent from the XML is null here, which throws and
-                // skips all later groups.
+                // A schedule group that is absent from the XML is null here, which throws before
+                // any timer is set.
                 taskScheduleConfig.MinutelySchedules.MinutelyTask = minutelyTaskService.TasksConfigDataValidation(taskScheduleConfig.MinutelySchedules.MinutelyTask);
                 taskScheduleConfig.HourlySchedules.HourlyTask = hourlyTaskService.TasksConfigDataValidation(taskScheduleConfig.HourlySchedules.HourlyTask);
                 taskScheduleConfig.DailySchedules.DailyTask = dailyTaskService.TasksConfigDataValidation(taskScheduleConfig.DailySchedules.DailyTask);
@@ -53,6 +53,7 @@ namespace CalteRel
             catch (Exception ex)
             {
                 Log.WriteLog(DateTime.Now.ToString() + " ---> " + ex.Message);
+                throw;
             }
         }
 

@@ -76,11 +76,11 @@ namespace CalteRel.Tests
         }
 
         [Fact]
-        public void AnAbsentGroupIsLoggedAndStopsTheGroupsAfterIt()
+        public void AnAbsentGroupIsLoggedAndStopsTheStart()
         {
             File.WriteAllText(Beside.ConfigFile, "<TaskScheduleConfig><MinutelySchedules/><DailySchedules/></TaskScheduleConfig>");
 
-            new StartableService().Start();
+            Assert.Throws<NullReferenceException>(() => new StartableService().Start());
 
             string log = Beside.ReadLog();
             Assert.Contains("Minutely task(s) not found", log);

@@ -38,7 +38,8 @@ namespace CalteRel.Tests
                 Task("badDate", t => t.TaskStartDate = "13/11/2024"),
                 Task("badTime", t => t.TaskStartTime = "9:38"),
                 Task("off", t => t.TaskStatus = false),
-                Task("noPeriod", t => t.Period = 0)
+                Task("noPeriod", t => t.Period = 0),
+                Task("valid")
             };
 
             List<Tasks> valid = new DailyTaskService("Daily", "day").TasksConfigDataValidation(tasks);
@@ -53,7 +54,8 @@ namespace CalteRel.Tests
             Assert.Contains("Daily task badTime start time is not in valid format", log);
             Assert.Contains("Daily task off is not true", log);
             Assert.Contains("Daily task noPeriod period is zero or less than zero", log);
-            foreach (string name in new[] { " ", "blankFile", "noFile", "badDate", "badTime", "off", "noPeriod" })
+            Assert.Contains("Daily task valid name is repeated", log);
+            foreach (string name in new[] { " ", "blankFile", "noFile", "badDate", "badTime", "off", "noPeriod", "valid" })
             {
                 Assert.Contains("Daily task " + name + " removed from task list", log);
             }

@@ -42,7 +42,7 @@ namespace CalteRel.Service
             return _interval;
         }
 
-        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task)
+        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task, DateTime runDateTime)
         {
             return TimeSpan.FromDays(task.Period);
         }

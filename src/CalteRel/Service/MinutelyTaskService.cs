@@ -43,7 +43,7 @@ namespace CalteRel.Service
             return _interval;
         }
 
-        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task)
+        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task, DateTime runDateTime)
         {
             return TimeSpan.FromMinutes(task.Period);
         }

@@ -39,14 +39,14 @@ namespace CalteRel.Service
         }
 
         /// <summary>
-        /// The repeat interval is fixed from today's calendar. For example, on Jan 15 a period of 1
-        /// gives 31 days, and every later tick uses that same 31 days.
+        /// The repeat interval is counted on the calendar from the run it follows. For example, a
+        /// period of 1 gives 31 days after a run on Jan 15, and 28 days after a run on Feb 15.
         /// </summary>
-        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task)
+        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task, DateTime runDateTime)
         {
-            DateTime _datetimeafterperiod = DateTime.Now;
+            DateTime _datetimeafterperiod = runDateTime;
             _datetimeafterperiod = _datetimeafterperiod.AddMonths(task.Period);
-            return _datetimeafterperiod.Subtract(DateTime.Now);
+            return _datetimeafterperiod.Subtract(runDateTime);
         }
     }
 }

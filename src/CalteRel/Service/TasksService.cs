@@ -20,6 +20,8 @@ namespace CalteRel.Service
         Dictionary<string, Tuple<Tasks, Timer>> _taskAndRelatedTimer;
         DateTime _currentDateTime;
         DateTime _taskDateTime;
+        // A Timer takes at most 4294967294 ms (about 49.7 days) before it fires.
+        static readonly TimeSpan _maxTimerInterval = TimeSpan.FromMilliseconds(4294967294);
         protected string TaskSchedulingType { get; set; }
         protected string TaskPeriodType { get; set; }
         public TasksService()
@@ -42,6 +44,16 @@ namespace CalteRel.Service
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType +" task " + tasks[i].TaskName + " name is null or white space");
                     _err = false;
+                }
+                else
+                {
+                    // The timers are kept by name, so a name that an earlier task of the group
+                    // already has is rejected.
+                    if (tasks.FindIndex(t => t.TaskName == tasks[i].TaskName) < i)
+                    {
+                        Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " name is repeated");
+                        _err = false;
+                    }
                 }
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskFileAddress))
                 {
@@ -142,8 +154,8 @@ namespace CalteRel.Service
         public void TasksSchdulingCalculation(List<Tasks> tasks)
         {
            
-            // The map is only created when tasks exist. It is also keyed by name, so two tasks
-            // with the same name make Add throw.
+            // The map is only created when tasks exist. It is keyed by name, which validation
+            // keeps unique.
             if(tasks.Count!=0)
             {
                  _taskAndRelatedTimer = new Dictionary<string, Tuple<Tasks, Timer>>();
@@ -171,42 +183,65 @@ namespace CalteRel.Service
                 }
                 Log.WriteLog(DateTime.Now.ToString() + " ---> " + task.TaskName + " will run on " + (_currentDateTime.Add(_interval)).ToString());
                 Log.WriteLog(DateTime.Now.ToString() + " ---> " + task.TaskName + " will be repeated each " + task.Period + " " + TaskPeriodType + "(s)");
-                // The Timer is held in the map so it is not garbage-collected. Its first fire is
-                // after the interval, and it then repeats every period.
-                _taskAndRelatedTimer.Add(task.TaskName, new Tuple<Tasks, Timer>(task, new Timer(TasksTimerCallBack, task, _interval, PeriodCalculator(task))));
+                // The Timer is held in the map and by its own callback, so it is not
+                // garbage-collected. It fires once at a time, first at once, and its callback sets
+                // it again for the run time, which is kept in UTC so a clock change does not move it.
+                DateTime _runDateTime = _currentDateTime.Add(_interval).ToUniversalTime();
+                Timer _timer = null;
+                _timer = new Timer(state => TasksTimerCallBack(state, _timer, ref _runDateTime), task, Timeout.Infinite, Timeout.Infinite);
+                _taskAndRelatedTimer.Add(task.TaskName, new Tuple<Tasks, Timer>(task, _timer));
+                _timer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
             }
          }
 
 
         /// <summary>
-        /// This runs on a thread-pool thread. It starts the program and does not wait for it, so
-        /// End is logged as soon as the process has launched.
+        /// This runs on a thread-pool thread. Once the run time has come, it starts the program and
+        /// does not wait for it, so End is logged as soon as the process has launched. Then it
+        /// sets the timer for the next run time, in steps that a Timer takes.
         /// </summary>
-        private void TasksTimerCallBack(object state)
+        private void TasksTimerCallBack(object state, Timer timer, ref DateTime runDateTime)
         {
 
             Tasks _task = (Tasks)state;
-            Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " Run");
-            ProcessStartInfo _process = new ProcessStartInfo();
-            _process.FileName = _task.TaskFileAddress;
-            _process.CreateNoWindow = false;
-            // With UseShellExecute false, FileName must be an executable that can be started
-            // directly, not a document.
-            _process.UseShellExecute = false;
-            Process processForTimer = new Process
+            if (DateTime.UtcNow >= runDateTime)
             {
-                StartInfo = _process
-            };
-            // An exception here is not caught inside the timer callback.
-            processForTimer.Start();
-            processForTimer.Dispose();
-            Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " End");
+                Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " Run");
+                ProcessStartInfo _process = new ProcessStartInfo();
+                _process.FileName = _task.TaskFileAddress;
+                _process.CreateNoWindow = false;
+                // With UseShellExecute false, FileName must be an executable that can be started
+                // directly, not a document.
+                _process.UseShellExecute = false;
+                Process processForTimer = new Process
+                {
+                    StartInfo = _process
+                };
+                // An exception here is caught and logged, so it does not end the service.
+                try
+                {
+                    processForTimer.Start();
+                    processForTimer.Dispose();
+                    Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " End");
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " Error: " + ex.Message);
+                }
+                // Runs missed while the machine slept or its clock was set ahead are skipped, not
+                // made up.
+                for (; runDateTime <= DateTime.UtcNow; runDateTime = runDateTime.Add(PeriodCalculator(_task, runDateTime.ToLocalTime())))
+                {
+
+                }
+            }
+            timer.Change(TimeSpan.FromTicks(Math.Max(0, Math.Min(runDateTime.Subtract(DateTime.UtcNow).Ticks, _maxTimerInterval.Ticks))), Timeout.InfiniteTimeSpan);
 
         }
 
         protected abstract TimeSpan TaskDueTimeCalculator(Tasks task, DateTime currentDateTime,DateTime taskDateTime);
 
-        protected abstract TimeSpan PeriodCalculator(Tasks task);
+        protected abstract TimeSpan PeriodCalculator(Tasks task, DateTime runDateTime);
 
     }
 }

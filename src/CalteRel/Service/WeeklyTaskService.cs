@@ -44,7 +44,7 @@ namespace CalteRel.Service
             return _interval;
         }
 
-        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task)
+        protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task, DateTime runDateTime)
         {
             return TimeSpan.FromDays(Convert.ToDouble(task.Period) * 7);
         }

@@ -132,13 +132,13 @@ namespace TestSimpleTaskScheduler.Utility
             {
                 Log.WriteLog(DateTime.Now.ToString() + " ---> Open xml config file");
                 Log.WriteLog(DateTime.Now.ToString() + " ---> Deserilize xml configs");
-                // If Deserialize throws, the stream is not closed and the file stays open until
-                // finalization.
-                FileStream xmlConfigFile = File.Open(xmlConfigFileAddress, FileMode.Open);
-                // The as cast yields null rather than throwing when the root does not map to
-                // TaskScheduleConfig.
-                taskScheduleConfig = xmlSerializer.Deserialize(xmlConfigFile) as TaskScheduleConfig;
-                xmlConfigFile.Close();
+                // The stream is closed even when Deserialize throws.
+                using (FileStream xmlConfigFile = File.Open(xmlConfigFileAddress, FileMode.Open))
+                {
+                    // The as cast yields null rather than throwing when the root does not map to
+                    // TaskScheduleConfig.
+                    taskScheduleConfig = xmlSerializer.Deserialize(xmlConfigFile) as TaskScheduleConfig;
+                }
             }
             return taskScheduleConfig;
         }
