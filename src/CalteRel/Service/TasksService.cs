@@ -185,7 +185,8 @@ namespace CalteRel.Service
                 Log.WriteLog(DateTime.Now.ToString() + " ---> " + task.TaskName + " will be repeated each " + task.Period + " " + TaskPeriodType + "(s)");
                 // The Timer is held in the map and by its own callback, so it is not
                 // garbage-collected. It fires once at a time, first at once, and its callback sets
-                // it again for the run time, which is kept in UTC so a clock change does not move it.
+                // it again for the run time, which is kept in UTC so a clock change does not move
+                // it.
                 DateTime _runDateTime = _currentDateTime.Add(_interval).ToUniversalTime();
                 Timer _timer = null;
                 _timer = new Timer(state => TasksTimerCallBack(state, _timer, ref _runDateTime), task, Timeout.Infinite, Timeout.Infinite);
