@@ -37,13 +37,13 @@ namespace CalteRel.Service
             Log.WriteLog(DateTime.Now.ToString() + " ---> Preparing for validation " + TaskSchedulingType.ToLower() + " task(s) config data");
             // This flag stays true only when every check on the current task passes, and it is
             // reset after each task.
-            bool _err = true;
+            bool _isValid = true;
             for (int i = 0; i <= tasks.Count - 1; i++)
             {
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskName))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType +" task " + tasks[i].TaskName + " name is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
@@ -52,26 +52,26 @@ namespace CalteRel.Service
                     if (tasks.FindIndex(t => t.TaskName == tasks[i].TaskName) < i)
                     {
                         Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " name is repeated");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskFileAddress))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " file address is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
                     if (!File.Exists(tasks[i].TaskFileAddress))
                     {
                         Log.WriteLog(DateTime.Now.ToString() + " ---> "+ TaskSchedulingType + " task " + tasks[i].TaskName + " file address is not valid");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskStartDate))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start date is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
@@ -80,20 +80,20 @@ namespace CalteRel.Service
                     if (!DateTime.TryParseExact(tasks[i].TaskStartDate, "yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _))
                     {
                         Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start date is not in valid format (valid example 2024/11/13).");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskStartTime))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start time is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
                     if (!DateTime.TryParseExact(tasks[i].TaskStartTime, "HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _))
                     {
                         Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " start time is not in valid format (valid example 21:38).");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
                 // A bool or int ToString never gives whitespace, so only the value checks that
@@ -101,7 +101,7 @@ namespace CalteRel.Service
                 if (string.IsNullOrWhiteSpace(tasks[i].TaskStatus.ToString()))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " status is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
@@ -110,13 +110,13 @@ namespace CalteRel.Service
                     if (!tasks[i].TaskStatus)
                     {
                         Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " is not true");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
                 if (string.IsNullOrWhiteSpace(tasks[i].Period.ToString()))
                 {
                     Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " period is null or white space");
-                    _err = false;
+                    _isValid = false;
                 }
                 else
                 {
@@ -125,11 +125,11 @@ namespace CalteRel.Service
                     if (tasks[i].Period < 1)
                     {
                          Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " period is zero or less than zero");
-                        _err = false;
+                        _isValid = false;
                     }
                 }
 
-                if(!_err)
+                if(!_isValid)
                 {
                      Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " removed from task list because of some error(s) in the config file");
 
@@ -142,7 +142,7 @@ namespace CalteRel.Service
                 {
                   Log.WriteLog(DateTime.Now.ToString() + " ---> " + TaskSchedulingType + " task " + tasks[i].TaskName + " has valid config data");
                 }
-                _err = true;
+                _isValid = true;
             }
             if(tasks.Count==0)
             {
@@ -208,15 +208,15 @@ namespace CalteRel.Service
             if (DateTime.UtcNow >= runDateTime)
             {
                 Log.WriteLog(DateTime.Now.ToString() + ">>>" + _task.TaskName + " - " + _task.TaskFileAddress + " Run");
-                ProcessStartInfo _process = new ProcessStartInfo();
-                _process.FileName = _task.TaskFileAddress;
-                _process.CreateNoWindow = false;
+                ProcessStartInfo _processStartInfo = new ProcessStartInfo();
+                _processStartInfo.FileName = _task.TaskFileAddress;
+                _processStartInfo.CreateNoWindow = false;
                 // With UseShellExecute false, FileName must be an executable that can be started
                 // directly, not a document.
-                _process.UseShellExecute = false;
+                _processStartInfo.UseShellExecute = false;
                 Process processForTimer = new Process
                 {
-                    StartInfo = _process
+                    StartInfo = _processStartInfo
                 };
                 // An exception here is caught and logged, so it does not end the service.
                 try
