@@ -23,7 +23,7 @@ namespace CalteRel.Service
         protected override TimeSpan TaskDueTimeCalculator(CalteRel.Model.Task.Tasks task, DateTime currentDateTime, DateTime taskDateTime)
         {
             _delta = currentDateTime.Subtract(taskDateTime);
-            _numberOfPeriods = _delta.TotalDays / Convert.ToDouble(task.Period);
+            _numberOfPeriods = _delta.TotalDays / task.Period;
             _floorOfTheNumberOfPeriods = Math.Floor(_numberOfPeriods);
 
             // Now has its seconds cleared, so an exact multiple of the period lands on a whole

@@ -24,7 +24,7 @@ namespace CalteRel.Service
         {
 
             _delta = currentDateTime.Subtract(taskDateTime);
-            _numberOfPeriods = _delta.TotalHours / Convert.ToDouble(task.Period);
+            _numberOfPeriods = _delta.TotalHours / task.Period;
             _floorOfTheNumberOfPeriods = Math.Floor(_numberOfPeriods);
 
             // Only an exact multiple of the period gives zero. Anything else waits for the next
@@ -37,7 +37,7 @@ namespace CalteRel.Service
             {
                 // For example, a start 7h30m ago with period 3 gives floor(2.5)=2, so the last run
                 // was at 6h and the next is 1h30m from now.
-                _lastStartTaskDateTime = taskDateTime.Add(TimeSpan.FromHours(_floorOfTheNumberOfPeriods * Convert.ToDouble(task.Period)));
+                _lastStartTaskDateTime = taskDateTime.Add(TimeSpan.FromHours(_floorOfTheNumberOfPeriods * task.Period));
                 _interval = _lastStartTaskDateTime.Add(TimeSpan.FromHours(task.Period)).Subtract(currentDateTime);
             }
             return _interval;

@@ -24,7 +24,7 @@ namespace CalteRel.Service
         {
 
             _delta = currentDateTime.Subtract(taskDateTime);
-            _numberOfPeriods = _delta.TotalMinutes / Convert.ToDouble(task.Period);
+            _numberOfPeriods = _delta.TotalMinutes / task.Period;
             // Both times are minute-aligned, so the ratio is whole exactly when now falls on an
             // occurrence.
             _floorOfTheNumberOfPeriods = Math.Floor(_numberOfPeriods);
@@ -37,7 +37,7 @@ namespace CalteRel.Service
             {
                 // For example, a start 25 minutes ago with period 10 gives floor(2.5)=2, so the
                 // last run was at minute 20 and the next is 5 minutes from now.
-                _lastStartTaskDateTime = taskDateTime.Add(TimeSpan.FromMinutes(_floorOfTheNumberOfPeriods * Convert.ToDouble(task.Period)));
+                _lastStartTaskDateTime = taskDateTime.Add(TimeSpan.FromMinutes(_floorOfTheNumberOfPeriods * task.Period));
                 _interval = _lastStartTaskDateTime.Add(TimeSpan.FromMinutes(task.Period)).Subtract(currentDateTime);
             }
             return _interval;

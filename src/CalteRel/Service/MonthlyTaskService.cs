@@ -44,9 +44,7 @@ namespace CalteRel.Service
         /// </summary>
         protected override TimeSpan PeriodCalculator(CalteRel.Model.Task.Tasks task, DateTime runDateTime)
         {
-            DateTime _datetimeafterperiod = runDateTime;
-            _datetimeafterperiod = _datetimeafterperiod.AddMonths(task.Period);
-            return _datetimeafterperiod.Subtract(runDateTime);
+            return runDateTime.AddMonths(task.Period).Subtract(runDateTime);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace TestSimpleTaskScheduler.Utility
         /// service writes next to its own binaries.
         /// </summary>
         static string logFileDirectory = AppContext.BaseDirectory + @"\\Log";
-        static string logFileAddress = Path.Combine(AppContext.BaseDirectory + @"\\Log", "Log.txt");
+        static string logFileAddress = Path.Combine(logFileDirectory, "Log.txt");
 
         static object _thisLock;
 
